@@ -140,6 +140,7 @@ namespace RalteDex
 									formulario1.radioButtonPWM.Checked = true;
 								}
 								flag2 = false;
+								flag1 = false;
 							}
 							else
 							{
