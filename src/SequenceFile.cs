@@ -164,7 +164,7 @@ namespace RalteDex
 						}
 					}
 				}
-				catch (IOException exception1)
+				catch (Exception exception1) when (exception1 is IOException || exception1 is IndexOutOfRangeException)
 				{
 					flag3 = true;
 					MessageBox.Show(formulario1, "Error reading file.\n\n" + exception1.ToString(), formulario1.strCaption + " - Error: ReadFile");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using RalteDex;
 using Xunit;
 
@@ -70,7 +71,7 @@ namespace LedControl.Tests
 		}
 
 		[Fact]
-		public void PlaybackOfAMissingFileEndsWithTheControlsEnabled()
+		public void PlaybackOfAMissingOrShortFileEndsWithTheControlsEnabled()
 		{
 			Form1 form = new Form1();
 			form.sequenceFile.strPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -79,6 +80,34 @@ namespace LedControl.Tests
 			form.sequenceFile.ReadFile(form);
 			Assert.False(form.bPlay);
 			Assert.True(form.checkBoxLoop.Enabled);
+
+			// A line with too few fields is reported in a message box, closed here.
+			string strPath = Path.GetTempFileName();
+			File.WriteAllText(strPath, "DC,1,5\nRGB,True,True,True\n");
+			form.sequenceFile.strPath = strPath;
+			form.bPlay = true;
+			form.EnableUI(false);
+			string strError = null;
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += (sender, e) =>
+			{
+				foreach (Form box in Application.OpenForms)
+				{
+					if (box.Text.EndsWith("Error: ReadFile"))
+					{
+						strError = box.Text;
+						box.Close();
+						return;
+					}
+				}
+			};
+			timer.Start();
+			form.sequenceFile.ReadFile(form);
+			timer.Dispose();
+			Assert.NotNull(strError);
+			Assert.False(form.bPlay);
+			Assert.True(form.checkBoxLoop.Enabled);
+			File.Delete(strPath);
 		}
 	}
 }
