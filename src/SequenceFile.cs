@@ -15,7 +15,6 @@ namespace RalteDex
     public class SequenceFile : IDisposable
 	{
 		public string strPath;
-		// Methods
 		public SequenceFile()
 		{
 			this.strPath = "";
@@ -280,15 +279,15 @@ namespace RalteDex
 			return flag;
 		}
 
-		void imr()
+		private void ReleaseResources()
 		{
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (b)
+			if (disposing)
 			{
-				this.imr();
+				this.ReleaseResources();
 			}
 		}
 
