@@ -29,30 +29,30 @@ namespace RalteDex
 		/// </summary>
 		public void ReadFile(object TheForm)
 		{
-			Form1 formulario1;
+			Form1 form;
 			CultureInfo provider;
 			Regex regex;
 			StreamReader reader = null;
 			string str;
 			string[] strArray;
 			byte uCur_R, uCur_G, uCur_B;
-			ushort usValue1, usValue2, usValue3;
+			ushort usValueR, usValueG, usValueB;
 
 			strArray = null;
 
-			formulario1 = (Form1)TheForm;
+			form = (Form1)TheForm;
 
-			bool flag1 = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool bDCLine = false;
+			bool bPWMLine = false;
+			bool bReadError = false;
 			// An empty culture name gives the invariant culture, so the case-insensitive prefix
 			// tests do not depend on the user's locale.
 			provider = new CultureInfo("");
 			regex = new Regex(",", RegexOptions.IgnoreCase);
 			
-			usValue1 = 0;
-			usValue2 = 0;
-			usValue3 = 0;
+			usValueR = 0;
+			usValueG = 0;
+			usValueB = 0;
 			// Each pass reopens the file and replays it from the start, for as long as Loop is
 			// checked, Stop is not set and no read error occurred.
 			do
@@ -75,24 +75,24 @@ namespace RalteDex
 						}
 						if (str.StartsWith("PWM,", true, provider))
 						{
-							flag2 = true;
+							bPWMLine = true;
 							strArray = regex.Split(str);
 							// A field that does not parse leaves its value at zero.
 							byte.TryParse(strArray[1], out uCur_R);
-							ushort.TryParse(strArray[2], out usValue1);
-							ushort.TryParse(strArray[3], out usValue2);
-							ushort.TryParse(strArray[4], out usValue3);
-							formulario1.changeTheColors(uCur_R, usValue1, usValue2, usValue3);
+							ushort.TryParse(strArray[2], out usValueR);
+							ushort.TryParse(strArray[3], out usValueG);
+							ushort.TryParse(strArray[4], out usValueB);
+							form.changeTheColors(uCur_R, usValueR, usValueG, usValueB);
 						}
 						if (str.StartsWith("DC,", true, provider))
 						{
-							flag1 = true;
+							bDCLine = true;
 							strArray = regex.Split(str);
 							byte.TryParse(strArray[1], out uCur_R);
-							ushort.TryParse(strArray[2], out usValue1);
-							ushort.TryParse(strArray[3], out usValue2);
-							ushort.TryParse(strArray[4], out usValue3);
-							formulario1.changeTheDC(uCur_R, usValue1, usValue2, usValue3);
+							ushort.TryParse(strArray[2], out usValueR);
+							ushort.TryParse(strArray[3], out usValueG);
+							ushort.TryParse(strArray[4], out usValueB);
+							form.changeTheDC(uCur_R, usValueR, usValueG, usValueB);
 						}
 						else if (str.StartsWith("RGB,", true, provider))
 						{
@@ -107,7 +107,7 @@ namespace RalteDex
 							{
 								uCur_R = 1;
 							}
-							formulario1.checkBoxEnableR.Checked = uCur_R != 0;
+							form.checkBoxEnableR.Checked = uCur_R != 0;
 							if (!(strArray[2].StartsWith("T", true, provider) || strArray[2].Equals("1")))
 							{
 								uCur_G = 0;
@@ -116,7 +116,7 @@ namespace RalteDex
 							{
 								uCur_G = 1;
 							}
-							formulario1.checkBoxEnableG.Checked = uCur_G != 0;
+							form.checkBoxEnableG.Checked = uCur_G != 0;
 							if (!(strArray[3].StartsWith("T", true, provider) || strArray[3].Equals("1")))
 							{
 								uCur_B = 0;
@@ -125,48 +125,48 @@ namespace RalteDex
 							{
 								uCur_B = 1;
 							}
-							formulario1.checkBoxEnableB.Checked = uCur_B != 0;
+							form.checkBoxEnableB.Checked = uCur_B != 0;
 							// A PWM line seen since the last frame selects PWM mode, or Both if a
 							// DC line was also seen; otherwise DC mode.
-							if (flag2)
+							if (bPWMLine)
 							{
-								if (flag1)
+								if (bDCLine)
 								{
-									formulario1.radioButtonBoth.Checked = true;
+									form.radioButtonBoth.Checked = true;
 								}
 								else
 								{
-									formulario1.radioButtonPWM.Checked = true;
+									form.radioButtonPWM.Checked = true;
 								}
-								flag2 = false;
-								flag1 = false;
+								bPWMLine = false;
+								bDCLine = false;
 							}
 							else
 							{
-								formulario1.radioButtonDC.Checked = true;
-								flag1 = false;
+								form.radioButtonDC.Checked = true;
+								bDCLine = false;
 							}
-							formulario1.TransceiveData();
-							if (formulario1.bStop)
+							form.TransceiveData();
+							if (form.bStop)
 							{
 								break;
 							}
-							if (formulario1.numericUpDownTime.Value > 0)
+							if (form.numericUpDownTime.Value > 0)
 							{
 								// The delay is in milliseconds and follows each transmitted frame.
-								Thread.Sleep(decimal.ToInt32(formulario1.numericUpDownTime.Value));
+								Thread.Sleep(decimal.ToInt32(form.numericUpDownTime.Value));
 							}
 						}
-						if (formulario1.bStop)
+						if (form.bStop)
 						{
 							break;
 						}
 					}
 				}
-				catch (Exception exception1) when (exception1 is IOException || exception1 is IndexOutOfRangeException)
+				catch (Exception exception) when (exception is IOException || exception is IndexOutOfRangeException)
 				{
-					flag3 = true;
-					MessageBox.Show(formulario1, "Error reading file.\n\n" + exception1.ToString(), formulario1.strCaption + " - Error: ReadFile");
+					bReadError = true;
+					MessageBox.Show(form, "Error reading file.\n\n" + exception.ToString(), form.strCaption + " - Error: ReadFile");
 				}
 				finally
 				{
@@ -176,22 +176,22 @@ namespace RalteDex
 					}
 				}
 			}
-			while ((!flag3 && formulario1.checkBoxLoop.Checked) && !formulario1.bStop);
+			while ((!bReadError && form.checkBoxLoop.Checked) && !form.bStop);
 			// Runs on every exit, so the UI is re-enabled after a stop, a read error or a missing
 			// file.
-			formulario1.EnableUI(true);
-			formulario1.bPlay = false;
+			form.EnableUI(true);
+			form.bPlay = false;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool AddNewFrame(Form1 theForm, [MarshalAs(UnmanagedType.U1)] bool bREnabled, [MarshalAs(UnmanagedType.U1)] bool bGEnabled, [MarshalAs(UnmanagedType.U1)] bool bBEnabled)
 		{
 			StreamWriter writer = null;
-			bool flag;
+			bool bWriteError;
 
 			// The return value is true only when the write failed; it stays false when the file
 			// does not exist and nothing is written.
-			flag = false;
+			bWriteError = false;
 
 			if (File.Exists(this.strPath))
 			{
@@ -202,7 +202,7 @@ namespace RalteDex
 				}
 				catch (IOException exception)
 				{
-					flag = true;
+					bWriteError = true;
 					MessageBox.Show(theForm, "Error writing to file.\n\n" + exception.ToString(), theForm.strCaption + " - Error: AddNewFrame");
 				}
 				finally
@@ -213,16 +213,16 @@ namespace RalteDex
 					}
 				}
 			}
-			return flag;
+			return bWriteError;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool AddDC(Form1 theForm, LED pLED, byte uc)
 		{
 			StreamWriter writer = null;
-			bool flag;
+			bool bWriteError;
 
-			flag = false;
+			bWriteError = false;
 
 			if (File.Exists(this.strPath))
 			{
@@ -232,10 +232,10 @@ namespace RalteDex
 					// Writes "DC,uc,R,G,B", the field order ReadFile expects.
 					writer.WriteLine(string.Concat(new object[] { "DC,", uc, ",", pLED.DotCorrection.R, ",", pLED.DotCorrection.G, ",", pLED.DotCorrection.B }));
 				}
-				catch (IOException exception1)
+				catch (IOException exception)
 				{
-					flag = true;
-					MessageBox.Show(theForm, "Error writing to file.\n\n" + exception1.ToString(), theForm.strCaption + " - Error: AddDC");
+					bWriteError = true;
+					MessageBox.Show(theForm, "Error writing to file.\n\n" + exception.ToString(), theForm.strCaption + " - Error: AddDC");
 				}
 				finally
 				{
@@ -245,16 +245,16 @@ namespace RalteDex
 					}
 				}
 			}
-			return flag;
+			return bWriteError;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool AddPWM(Form1 theForm, LED pLED, byte uc)
 		{
 			StreamWriter writer = null;
-			bool flag;
+			bool bWriteError;
 
-			flag = false;
+			bWriteError = false;
 
 			if (File.Exists(this.strPath))
 			{
@@ -263,10 +263,10 @@ namespace RalteDex
 					writer = File.AppendText(this.strPath);
 					writer.WriteLine(string.Concat(new object[] { "PWM,", uc, ",", pLED.Color.R, ",", pLED.Color.G, ",", pLED.Color.B }));
 				}
-				catch (IOException exception1)
+				catch (IOException exception)
 				{
-					flag = true;
-					MessageBox.Show(theForm, "Error writing to file.\n\n" + exception1.ToString(), theForm.strCaption + " - Error: AddPWM");
+					bWriteError = true;
+					MessageBox.Show(theForm, "Error writing to file.\n\n" + exception.ToString(), theForm.strCaption + " - Error: AddPWM");
 				}
 				finally
 				{
@@ -276,7 +276,7 @@ namespace RalteDex
 					}
 				}
 			}
-			return flag;
+			return bWriteError;
 		}
 
 		private void ReleaseResources()
