@@ -172,7 +172,7 @@ namespace RalteDex
 				{
 					if (reader != null)
 					{
-						((IDisposable)reader).Dispose();
+						reader.Dispose();
 					}
 				}
 			}
@@ -209,7 +209,7 @@ namespace RalteDex
 				{
 					if (writer != null)
 					{
-						((IDisposable)writer).Dispose();
+						writer.Dispose();
 					}
 				}
 			}
@@ -241,7 +241,7 @@ namespace RalteDex
 				{
 					if (writer != null)
 					{
-						((IDisposable)writer).Dispose();
+						writer.Dispose();
 					}
 				}
 			}
@@ -272,7 +272,7 @@ namespace RalteDex
 				{
 					if (writer != null)
 					{
-						((IDisposable)writer).Dispose();
+						writer.Dispose();
 					}
 				}
 			}
