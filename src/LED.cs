@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime;
-using Microsoft.VisualC;
 using System.Runtime.InteropServices;
 
 namespace RalteDex
